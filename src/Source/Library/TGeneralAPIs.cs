@@ -44,7 +44,7 @@ namespace LanraRio.Source.Library
                 fs.Close();
 
                 foreach (byte Code in arrayMD5)
-                    sbHashCode.Append(Code.ToString("X"));
+                    sbHashCode.Append(Code.ToString("X2"));
             }
             return sbHashCode.ToString();
         }

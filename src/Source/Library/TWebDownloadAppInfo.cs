@@ -57,13 +57,13 @@ namespace LanraRio.Source.Library
                 if (_ServerUrl != value)
                 {
                     _ServerUrl = string.Empty;
-                    if (value.ToLower().IndexOf(":\\") >= 0)
+                    if (value.ToLower().IndexOf(":\\") >= 0 || (Path.DirectorySeparatorChar == '/' && Path.IsPathRooted(value)))
                     {
                         // 為本機網址
                         _ServerUrl = value;
-                        if (_ServerUrl.LastIndexOf("\\") != (_ServerUrl.Length - 1))
+                        if (_ServerUrl.LastIndexOf(Path.DirectorySeparatorChar) != (_ServerUrl.Length - 1))
                         {
-                            _ServerUrl += "\\";
+                            _ServerUrl += Path.DirectorySeparatorChar;
                         }
                     }
                     else
