@@ -65,7 +65,8 @@ namespace LanraRio.Tests
                     Context.Response.StatusCode = 206;
                 }
                 Context.Response.ContentType = File.Key;
-                try { Context.Response.Close(File.Value.Skip(From), false); }
+                Context.Response.ContentLength64 = File.Value.Length - From;
+                try { Context.Response.OutputStream.Write(File.Value, From, File.Value.Length - From); Context.Response.Close(); }
                 catch (Exception) { }
             }
         }
@@ -82,13 +83,6 @@ namespace LanraRio.Tests
     public static class TTestHelper
     {
         public const string RegKey = "Software\\LanraRio.Tests";
-
-        public static byte[] Skip(this byte[] In_Data, int In_Count)
-        {
-            byte[] Result = new byte[In_Data.Length - In_Count];
-            Array.Copy(In_Data, In_Count, Result, 0, Result.Length);
-            return Result;
-        }
 
         /// <summary>
         /// 建立空的暫存資料夾，並清除測試寫入的登錄機碼
