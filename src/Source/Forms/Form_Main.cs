@@ -801,6 +801,12 @@ namespace LanraRio.Source.Forms
         /// <param name="In_TotalSize"></param>
         private void AutoDownloadProcess(long In_DownloadSize, long In_TotalSize)
         {
+            //由下載執行緒呼叫時，交給form的執行緒更新畫面
+            if (this.InvokeRequired)
+            {
+                this.Invoke(new dAutoDownloadProcess(AutoDownloadProcess), In_DownloadSize, In_TotalSize);
+                return;
+            }
             if (_ProcessListViewItem.ImageIndex != 0)
                 _ProcessListViewItem.ImageIndex = 0;
             _ProcessListViewItem.SubItems[2].Text = TGeneralAPI.FormatBytes(In_DownloadSize) + " / " + TGeneralAPI.FormatBytes(In_TotalSize);
