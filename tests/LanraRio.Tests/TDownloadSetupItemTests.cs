@@ -85,15 +85,18 @@ namespace LanraRio.Tests
         }
 
         [Theory]
-        [InlineData("A.exe", "XYZXYZ", "XYZXYZ")]
-        [InlineData("A.tmp", "ABC", "ABCDEF")]
-        public void AutoDownload_KeepsACompleteFile_AndResumesAPartOne(string In_File, string In_Content, string In_Expected)
+        [InlineData("A.exe", "XYZXYZ", "application/octet-stream", false, "XYZXYZ")]
+        [InlineData("A.tmp", "ABC", "application/octet-stream", false, "ABCDEF")]
+        [InlineData("A.tmp", "ABC", null, false, "ABCDEF")]
+        [InlineData("A.tmp", "ABC", "application/octet-stream", true, "ABCDEF")]
+        public void AutoDownload_KeepsACompleteFile_AndResumesAPartOne(string In_File, string In_Content, string In_ContentType, bool In_IsRangeIgnored, string In_Expected)
         {
             string Folder = TTestHelper.NewFolder();
             File.WriteAllText(Path.Combine(Folder, In_File), In_Content);
             using (TTestServer Server = new TTestServer())
             {
-                Server.Add("A.exe", "application/octet-stream", Encoding.ASCII.GetBytes("ABCDEF"));
+                Server.IsRangeIgnored = In_IsRangeIgnored;
+                Server.Add("A.exe", In_ContentType, Encoding.ASCII.GetBytes("ABCDEF"));
                 TDownloadSetupItem Item = new TDownloadSetupItem();
                 Item.Url = Server.Url + "A.exe";
                 Item.FileName = "A.exe";
@@ -102,6 +105,26 @@ namespace LanraRio.Tests
                 Assert.True(Item.AutoDownload(Folder, out Message));
                 Assert.Equal(In_Expected, File.ReadAllText(Path.Combine(Folder, "A.exe")));
                 Assert.False(File.Exists(Path.Combine(Folder, "A.tmp")));
+            }
+        }
+
+        [Fact]
+        public void AutoDownload_ClosesThePartFile_WhenTheResumeIsRefused()
+        {
+            string Folder = TTestHelper.NewFolder();
+            // 已下載完整但尚未改名的暫存檔，伺服器以 416 拒絕續傳
+            File.WriteAllText(Path.Combine(Folder, "A.tmp"), "ABCDEF");
+            using (TTestServer Server = new TTestServer())
+            {
+                Server.Add("A.exe", "application/octet-stream", Encoding.ASCII.GetBytes("ABCDEF"));
+                TDownloadSetupItem Item = new TDownloadSetupItem();
+                Item.Url = Server.Url + "A.exe";
+                Item.FileName = "A.exe";
+                string Message;
+
+                Assert.False(Item.AutoDownload(Folder, out Message));
+                Assert.Contains("416", Message);
+                File.OpenWrite(Path.Combine(Folder, "A.tmp")).Close();
             }
         }
     }

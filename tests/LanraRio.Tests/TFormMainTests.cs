@@ -61,6 +61,40 @@ namespace LanraRio.Tests
             Assert.True(IsClosedByButton);
         }
 
+        [Theory]
+        [InlineData(false, "")]
+        [InlineData(true, "錯誤")]
+        public void Install_RunsTheDownloadedSetup_OrShowsTheErrorAndCloses(bool In_IsSetupRunning, string In_Message)
+        {
+            string Folder = TTestHelper.NewFolder();
+            Directory.CreateDirectory(Path.Combine(Folder, "TempSYVEBEXSetup"));
+            string CurrentDirectory = Directory.GetCurrentDirectory();
+            Directory.SetCurrentDirectory(Folder);
+            bool IsClosedByButton;
+            List<string> Messages = new List<string>();
+            using (TTestServer Server = new TTestServer())
+            // 上次下載的安裝檔仍在執行中時，無法開啟檢查
+            using (In_IsSetupRunning ? new FileStream(Path.Combine(Folder, "TempSYVEBEXSetup", "A.exe"), FileMode.Create, FileAccess.ReadWrite, FileShare.Read) : null)
+            {
+                Server.Add("A.exe", "application/octet-stream", File.ReadAllBytes(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Setup.exe")));
+                // 目錄未提供檔案大小
+                TTestHelper.WriteCatalog(Folder, "1.0.0.0", "編輯", TTestHelper.Program("A", Server.Url + "A.exe").Replace("<Size>4608</Size>", ""));
+                try
+                {
+                    TTestHelper.RunMain("/D", "button_Setup", out IsClosedByButton,
+                        delegate (Form In_Form) { ((TWebDownloadAppInfo)TTestHelper.Field(In_Form, "_WebDownloadAppInfo")).TempPath = Folder; }, Messages);
+                }
+                finally
+                {
+                    Directory.SetCurrentDirectory(CurrentDirectory);
+                }
+            }
+
+            Assert.Equal(In_Message, string.Join(",", Messages));
+            Assert.Equal(In_IsSetupRunning, IsClosedByButton);
+            Assert.Equal(!In_IsSetupRunning, Registry.CurrentUser.OpenSubKey(TTestHelper.RegKey + "\\A") != null);
+        }
+
         [Fact]
         public void CheckedDownloadSetup_PutsRequiredProgramsFirst_WithoutRepeatsOrInstalledOnes()
         {

@@ -27,6 +27,9 @@ namespace LanraRio.Tests
 
         public string Url { get; private set; }
 
+        // 不支援續傳：不理會 Range，一律傳回整個檔案
+        public bool IsRangeIgnored { get; set; }
+
         public TTestServer()
         {
             TcpListener Port = new TcpListener(IPAddress.Loopback, 0);
@@ -59,10 +62,15 @@ namespace LanraRio.Tests
                 }
                 int From = 0;
                 string Range = Context.Request.Headers["Range"];
-                if (Range != null)
+                if (Range != null && !IsRangeIgnored)
                 {
                     From = int.Parse(Range.Substring(6).TrimEnd('-'));
-                    Context.Response.StatusCode = 206;
+                    Context.Response.StatusCode = From < File.Value.Length ? 206 : 416;
+                    if (From >= File.Value.Length)
+                    {
+                        Context.Response.Close();
+                        continue;
+                    }
                 }
                 Context.Response.ContentType = File.Key;
                 Context.Response.ContentLength64 = File.Value.Length - From;
@@ -129,23 +137,30 @@ namespace LanraRio.Tests
         }
 
         /// <summary>
-        /// 以指令執行 Form_Main.Main，視窗開啟後按下 In_ButtonName；傳回開啟的視窗
+        /// 以指令執行 Form_Main.Main，視窗開啟後(先執行 In_BeforeClick)按下 In_ButtonName；之後開啟的訊息視窗記下標題後關閉；傳回開啟的視窗
         /// </summary>
-        public static Form RunMain(string In_Command, string In_ButtonName, out bool In_IsClosedByButton)
+        public static Form RunMain(string In_Command, string In_ButtonName, out bool In_IsClosedByButton, Action<Form> In_BeforeClick = null, List<string> In_Messages = null)
         {
             Form Shown = null;
-            int Ticks = 0;
+            bool IsExited = false;
             System.Windows.Forms.Timer Timer = new System.Windows.Forms.Timer();
-            Timer.Interval = 1000;
+            Timer.Interval = 2000;
             Timer.Tick += delegate
             {
-                if (Ticks++ == 0)
+                if (Shown == null)
                 {
                     Shown = Application.OpenForms[0];
+                    if (In_BeforeClick != null) In_BeforeClick(Shown);
                     ((Button)Field(Shown, In_ButtonName)).PerformClick();
+                }
+                else if (Application.OpenForms.Count > 1 && In_Messages != null)
+                {
+                    In_Messages.Add(Application.OpenForms[1].Text);
+                    Application.OpenForms[1].Close();
                 }
                 else
                 {
+                    IsExited = true;
                     Application.ExitThread();
                 }
             };
@@ -156,7 +171,7 @@ namespace LanraRio.Tests
             Timer.Start();
             typeof(Form_Main).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { new string[] { In_Command } });
             Timer.Dispose();
-            In_IsClosedByButton = Ticks == 1;
+            In_IsClosedByButton = !IsExited;
             return Shown;
         }
     }

@@ -34,6 +34,26 @@ namespace LanraRio.Tests
             Assert.Equal("C", Info.ModuleList[1].ProgramList[0].ID);
         }
 
+        [Fact]
+        public void CheckInternet_AndGetAutoDownloadFile_TakeTheCatalogOfAServer()
+        {
+            string Folder = TTestHelper.NewFolder();
+            TTestHelper.WriteCatalog(Folder, "1.0.0.0", "編輯", TTestHelper.Program("A", ""));
+            using (TTestServer Server = new TTestServer())
+            {
+                Server.Add("AutoDownload.xml", "text/xml; charset=utf-8", File.ReadAllBytes(Path.Combine(Folder, "AutoDownload.xml")));
+                Server.Add("Plain/AutoDownload.xml", null, File.ReadAllBytes(Path.Combine(Folder, "AutoDownload.xml")));
+                TWebDownloadAppInfo Info = new TWebDownloadAppInfo(Server.Url);
+
+                Assert.True(Info.CheckInternet());
+                Assert.True(new TWebDownloadAppInfo(Server.Url + "Plain/").CheckInternet());
+                for (int i = 0; i < 3; i++)
+                {
+                    Assert.True(Info.GetAutoDownloadFile());
+                }
+            }
+        }
+
         [Theory]
         [InlineData("9.0.0.0", true)]
         [InlineData("1.0.0.0", false)]

@@ -747,8 +747,15 @@ namespace LanraRio.Source.Forms
                     _DownloadSize += item.Size;
                 }
             }
-            catch (Exception)
+            catch (ThreadAbortException)
             {
+                //關閉視窗時終止執行緒，不顯示錯誤
+            }
+            catch (Exception Err)
+            {
+                MessageBox.Show("下載過程中發生不可預期的錯誤，請重新再試一次！\r\n錯誤訊息：" + Err.Message, "錯誤", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                this.Invoke(new dCloseForm(CloseForm));
+                return;
             }
             //設定進度條
             dSPB = new dSetProgressBar(SetProgressBar);
@@ -812,7 +819,7 @@ namespace LanraRio.Source.Forms
             _ProcessListViewItem.SubItems[2].Text = TGeneralAPI.FormatBytes(In_DownloadSize) + " / " + TGeneralAPI.FormatBytes(In_TotalSize);
             //更新進度條
             long complate = _DownloadSize + In_DownloadSize;
-            int value = Convert.ToInt32(decimal.Divide(complate, decimal.Divide(_TotlalSize, _DownloadPrcessValue)));
+            int value = _TotlalSize == 0 ? 0 : Convert.ToInt32(decimal.Divide(complate, decimal.Divide(_TotlalSize, _DownloadPrcessValue))); //目錄未提供大小時不更新進度條
             if (value <= _DownloadPrcessValue)
                 progressBar_Step02.Value = value;
         }

@@ -289,7 +289,7 @@ namespace LanraRio.Source.Library
                 HWebReq = null;
             }
 
-            if (CheckContentType != "" && CheckContentType.ToLower().IndexOf("text/html") >= 0)
+            if (!string.IsNullOrEmpty(CheckContentType) && CheckContentType.ToLower().IndexOf("text/html") >= 0)
             {
                 In_ErrorMessage = "取得下載檔案時發生不可預期的錯誤！";
                 return false;
@@ -331,6 +331,7 @@ namespace LanraRio.Source.Library
 
             if (!IsExistFile)
             {
+                FileStream FileStream = null;
                 try
                 {
                     string LTempFileName = this.FileName;
@@ -340,7 +341,6 @@ namespace LanraRio.Source.Library
                     }
                     LTempFileName += ".tmp";
 
-                    FileStream FileStream = null;
                     long LFileSize = 0;
                     if (File.Exists(Path.Combine(In_SavePath, LTempFileName)))
                     {
@@ -360,6 +360,12 @@ namespace LanraRio.Source.Library
                         HWebReq.AddRange((int)LFileSize);
                     }
                     HWebResp = (HttpWebResponse)HWebReq.GetResponse();
+                    if (LFileSize > 0 && HWebResp.StatusCode != HttpStatusCode.PartialContent)
+                    {
+                        // 伺服器不支援續傳，傳回整個檔案時由頭重新寫入
+                        FileStream.SetLength(0);
+                        LFileSize = 0;
+                    }
 
                     Stream WebStream = HWebResp.GetResponseStream();
                     byte[] buffer = new byte[1024 * 8];
@@ -430,6 +436,10 @@ namespace LanraRio.Source.Library
                 }
                 finally
                 {
+                    if (FileStream != null)
+                    {
+                        FileStream.Close();
+                    }
                     if (HWebResp != null)
                     {
                         try

@@ -213,7 +213,8 @@ namespace LanraRio.Source.Library
                 HWebReq.Timeout = 5000;
                 HWebResp = HWebReq.GetResponse();
                 
-                string ContentType = HWebResp.Headers["Content-Type"];
+                // 未提供 Content-Type 時視為 application/octet-stream，並略去 charset 等參數
+                string ContentType = (HWebResp.Headers["Content-Type"] ?? "application/octet-stream").Split(';')[0].Trim();
 
                 if (ContentType.ToLower() == "text/xml" || ContentType.ToLower() == "application/xml" || ContentType.ToLower() == "application/octet-stream")
                 {
@@ -262,8 +263,10 @@ namespace LanraRio.Source.Library
                     HWebReq = WebRequest.Create(new Uri(_ServerUrl + _DownloadInfoFileName));
                 }
                 HWebReq.Timeout = 5000;
-                HWebResp = HWebReq.GetResponse();
-                XMLDOC.Load(HWebResp.GetResponseStream());
+                using (HWebResp = HWebReq.GetResponse())
+                {
+                    XMLDOC.Load(HWebResp.GetResponseStream());
+                }
                 HWebReq = null;
                 HWebResp = null;
             }
