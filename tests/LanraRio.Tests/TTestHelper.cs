@@ -65,9 +65,10 @@ namespace LanraRio.Tests
                 if (Range != null && !IsRangeIgnored)
                 {
                     From = int.Parse(Range.Substring(6).TrimEnd('-'));
-                    Context.Response.StatusCode = From < File.Value.Length ? 206 : 416;
+                    Context.Response.StatusCode = 206;
                     if (From >= File.Value.Length)
                     {
+                        Context.Response.StatusCode = 416;
                         Context.Response.Close();
                         continue;
                     }
