@@ -73,16 +73,16 @@ namespace LanraRio.Tests
         }
 
         [Fact]
-        public void CreateTempFloder_EmptiesTheFolderOnlyWhenReCreated()
+        public void CreateTempFolder_EmptiesTheFolderOnlyWhenReCreated()
         {
             TWebDownloadAppInfo Info = new TWebDownloadAppInfo();
             Info.TempPath = TTestHelper.NewFolder();
-            Assert.True(Info.CreateTempFloder());
+            Assert.True(Info.CreateTempFolder());
             File.WriteAllText(Path.Combine(Info.TempFolderPath, "A.exe"), "A");
 
-            Assert.True(Info.CreateTempFloder(false));
+            Assert.True(Info.CreateTempFolder(false));
             Assert.True(File.Exists(Path.Combine(Info.TempFolderPath, "A.exe")));
-            Assert.True(Info.CreateTempFloder(true));
+            Assert.True(Info.CreateTempFolder(true));
             Assert.Empty(Directory.GetFiles(Info.TempFolderPath));
         }
     }

@@ -38,11 +38,11 @@ namespace LanraRio.Source.Forms
 		private System.Windows.Forms.Label label_Step02_Title;
 		private System.Windows.Forms.ProgressBar progressBar_Step02;
 		private System.Windows.Forms.ImageList imageList1;
-		private System.Windows.Forms.Panel panel_Setp02_Bottom;
+		private System.Windows.Forms.Panel panel_Step02_Bottom;
 		private System.Windows.Forms.Panel panel_Step03_Fill;
 		private System.Windows.Forms.Label label_Step03_Detail;
 		private System.Windows.Forms.Label label_Step03_Title;
-		private System.Windows.Forms.Panel panel_Setp02_Bottom2;
+		private System.Windows.Forms.Panel panel_Step02_Bottom2;
 		private System.Windows.Forms.Label label_Step02_Description;
 		private System.ComponentModel.IContainer components;
 		#endregion
@@ -54,9 +54,9 @@ namespace LanraRio.Source.Forms
         private bool _IsOptionsUpdating = false;	//選項更新中
         private Thread _AutoDownloadSetupThread = null;	//自動安裝程式執行緒
         private ListViewItem _ProcessListViewItem;	//自動安裝網頁上的listViewItem物件
-        private long _TotlalSize;	//安裝檔案的總檔案大小
+        private long _TotalSize;	//安裝檔案的總檔案大小
         private long _DownloadSize;	//正在安裝的檔案大小
-        private int _DownloadPrcessValue = 50;  //下載軟體所佔安裝軟體時的進度比率
+        private int _DownloadProcessValue = 50;  //下載軟體所佔安裝軟體時的進度比率
         private bool _CheckedForSetuped = true; //已經安裝的選項是否勾選		
         private ArrayList _DownloadSetupIDList = new ArrayList();	//安裝的列表ID
 		#endregion
@@ -128,9 +128,9 @@ namespace LanraRio.Source.Forms
             this.columnHeader2 = new System.Windows.Forms.ColumnHeader();
             this.columnHeader3 = new System.Windows.Forms.ColumnHeader();
             this.imageList1 = new System.Windows.Forms.ImageList(this.components);
-            this.panel_Setp02_Bottom2 = new System.Windows.Forms.Panel();
+            this.panel_Step02_Bottom2 = new System.Windows.Forms.Panel();
             this.label_Step02_Description = new System.Windows.Forms.Label();
-            this.panel_Setp02_Bottom = new System.Windows.Forms.Panel();
+            this.panel_Step02_Bottom = new System.Windows.Forms.Panel();
             this.progressBar_Step02 = new System.Windows.Forms.ProgressBar();
             this.label_Step02_Title = new System.Windows.Forms.Label();
             this.label2 = new System.Windows.Forms.Label();
@@ -144,8 +144,8 @@ namespace LanraRio.Source.Forms
             this.tabPage_Step01.SuspendLayout();
             this.panel_Step01_Bottom.SuspendLayout();
             this.tabPage_Step02.SuspendLayout();
-            this.panel_Setp02_Bottom2.SuspendLayout();
-            this.panel_Setp02_Bottom.SuspendLayout();
+            this.panel_Step02_Bottom2.SuspendLayout();
+            this.panel_Step02_Bottom.SuspendLayout();
             this.tabPage_Step03.SuspendLayout();
             this.panel_Step03_Fill.SuspendLayout();
             this.SuspendLayout();
@@ -280,8 +280,8 @@ namespace LanraRio.Source.Forms
             // tabPage_Step02
             // 
             this.tabPage_Step02.Controls.Add(this.listView_Step02_Detail);
-            this.tabPage_Step02.Controls.Add(this.panel_Setp02_Bottom2);
-            this.tabPage_Step02.Controls.Add(this.panel_Setp02_Bottom);
+            this.tabPage_Step02.Controls.Add(this.panel_Step02_Bottom2);
+            this.tabPage_Step02.Controls.Add(this.panel_Step02_Bottom);
             this.tabPage_Step02.Location = new System.Drawing.Point(4, 24);
             this.tabPage_Step02.Name = "tabPage_Step02";
             this.tabPage_Step02.Size = new System.Drawing.Size(488, 196);
@@ -326,14 +326,14 @@ namespace LanraRio.Source.Forms
             this.imageList1.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageList1.ImageStream")));
             this.imageList1.TransparentColor = System.Drawing.Color.Transparent;
             // 
-            // panel_Setp02_Bottom2
+            // panel_Step02_Bottom2
             // 
-            this.panel_Setp02_Bottom2.Controls.Add(this.label_Step02_Description);
-            this.panel_Setp02_Bottom2.Dock = System.Windows.Forms.DockStyle.Bottom;
-            this.panel_Setp02_Bottom2.Location = new System.Drawing.Point(0, 66);
-            this.panel_Setp02_Bottom2.Name = "panel_Setp02_Bottom2";
-            this.panel_Setp02_Bottom2.Size = new System.Drawing.Size(488, 70);
-            this.panel_Setp02_Bottom2.TabIndex = 5;
+            this.panel_Step02_Bottom2.Controls.Add(this.label_Step02_Description);
+            this.panel_Step02_Bottom2.Dock = System.Windows.Forms.DockStyle.Bottom;
+            this.panel_Step02_Bottom2.Location = new System.Drawing.Point(0, 66);
+            this.panel_Step02_Bottom2.Name = "panel_Step02_Bottom2";
+            this.panel_Step02_Bottom2.Size = new System.Drawing.Size(488, 70);
+            this.panel_Step02_Bottom2.TabIndex = 5;
             // 
             // label_Step02_Description
             // 
@@ -342,16 +342,16 @@ namespace LanraRio.Source.Forms
             this.label_Step02_Description.Size = new System.Drawing.Size(448, 50);
             this.label_Step02_Description.TabIndex = 1;
             // 
-            // panel_Setp02_Bottom
+            // panel_Step02_Bottom
             // 
-            this.panel_Setp02_Bottom.Controls.Add(this.progressBar_Step02);
-            this.panel_Setp02_Bottom.Controls.Add(this.label_Step02_Title);
-            this.panel_Setp02_Bottom.Controls.Add(this.label2);
-            this.panel_Setp02_Bottom.Dock = System.Windows.Forms.DockStyle.Bottom;
-            this.panel_Setp02_Bottom.Location = new System.Drawing.Point(0, 136);
-            this.panel_Setp02_Bottom.Name = "panel_Setp02_Bottom";
-            this.panel_Setp02_Bottom.Size = new System.Drawing.Size(488, 60);
-            this.panel_Setp02_Bottom.TabIndex = 4;
+            this.panel_Step02_Bottom.Controls.Add(this.progressBar_Step02);
+            this.panel_Step02_Bottom.Controls.Add(this.label_Step02_Title);
+            this.panel_Step02_Bottom.Controls.Add(this.label2);
+            this.panel_Step02_Bottom.Dock = System.Windows.Forms.DockStyle.Bottom;
+            this.panel_Step02_Bottom.Location = new System.Drawing.Point(0, 136);
+            this.panel_Step02_Bottom.Name = "panel_Step02_Bottom";
+            this.panel_Step02_Bottom.Size = new System.Drawing.Size(488, 60);
+            this.panel_Step02_Bottom.TabIndex = 4;
             // 
             // progressBar_Step02
             // 
@@ -436,8 +436,8 @@ namespace LanraRio.Source.Forms
             this.tabPage_Step01.ResumeLayout(false);
             this.panel_Step01_Bottom.ResumeLayout(false);
             this.tabPage_Step02.ResumeLayout(false);
-            this.panel_Setp02_Bottom2.ResumeLayout(false);
-            this.panel_Setp02_Bottom.ResumeLayout(false);
+            this.panel_Step02_Bottom2.ResumeLayout(false);
+            this.panel_Step02_Bottom.ResumeLayout(false);
             this.tabPage_Step03.ResumeLayout(false);
             this.panel_Step03_Fill.ResumeLayout(false);
             this.ResumeLayout(false);
@@ -572,14 +572,14 @@ namespace LanraRio.Source.Forms
             CheckedDownloadSetup(treeView_Step01_Options.Nodes);
 
             _DownloadSize = 0;
-            _TotlalSize = 0;
+            _TotalSize = 0;
             //設定總大小
             foreach (TDownloadSetupItem item in _WebDownloadAppInfo.DownloadSetupList)
             {
-                _TotlalSize += item.Size;
+                _TotalSize += item.Size;
             }
             tabControl_Step.SelectedIndex++; //子頁面換頁
-            SetpRefresh(); //頁籤重新整理
+            StepRefresh(); //頁籤重新整理
         }
         #endregion
 
@@ -623,16 +623,16 @@ namespace LanraRio.Source.Forms
             ParentChecked(e.Node);
             if ((e.Node.Checked == false) && (e.Node.Nodes.Count > 0))
             {
-                bool allDown = true; //皆安裝完成
+                bool allDone = true; //皆安裝完成
                 for (int index = 0; index < e.Node.Nodes.Count; index++)
                 {
                     if (e.Node.Nodes[index].Checked == false)
                     {
-                        allDown = false;
+                        allDone = false;
                         break;
                     }
                 }
-                if (allDown) e.Node.Checked = true;
+                if (allDone) e.Node.Checked = true;
             }
             treeView_Step01_Options.EndUpdate();
             _IsOptionsUpdating = false;
@@ -659,7 +659,7 @@ namespace LanraRio.Source.Forms
         /// <summary>
         /// 頁籤設定重新整理
         /// </summary>
-        private void SetpRefresh()
+        private void StepRefresh()
         {
             int index = tabControl_Step.SelectedIndex;
             switch (index)
@@ -670,7 +670,7 @@ namespace LanraRio.Source.Forms
                     break;
                 case 1: //step02
                     button_Cancel.Visible = button_Setup.Visible = button_Close.Visible = false;
-                    if (_WebDownloadAppInfo.CreateTempFloder(_ReCreate) == false)
+                    if (_WebDownloadAppInfo.CreateTempFolder(_ReCreate) == false)
                     {
                         MessageBox.Show("無法建立暫存資料夾!請確定是否有寫入的權限!", "訊息", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         break;
@@ -759,12 +759,12 @@ namespace LanraRio.Source.Forms
             }
             //設定進度條
             dSPB = new dSetProgressBar(SetProgressBar);
-            this.Invoke(dSPB, _DownloadPrcessValue);
+            this.Invoke(dSPB, _DownloadProcessValue);
             //設定Description
             dSetStep02Description dSD_1 = new dSetStep02Description(SetStep02Description);
             this.Invoke(dSD_1, "");
 
-            int igv = progressBar_Step02.Maximum - _DownloadPrcessValue; //自動安裝所佔進度位置
+            int setupProcessValue = progressBar_Step02.Maximum - _DownloadProcessValue; //自動安裝所佔進度位置
             label_Step02_Title.Text = "安裝軟體中...";
             //開始自動安裝
             for (int index = 0; index < _WebDownloadAppInfo.DownloadSetupList.Count; index++)
@@ -777,7 +777,7 @@ namespace LanraRio.Source.Forms
                 item.AutoSetup(path, true);
                 //設定進度條
                 dSPB = new dSetProgressBar(SetProgressBar);
-                this.Invoke(dSPB, _DownloadPrcessValue + (igv * (index + 1) / _WebDownloadAppInfo.DownloadSetupList.Count));
+                this.Invoke(dSPB, _DownloadProcessValue + (setupProcessValue * (index + 1) / _WebDownloadAppInfo.DownloadSetupList.Count));
             }
             //設定進度條
             dSPB = new dSetProgressBar(SetProgressBar);
@@ -785,7 +785,7 @@ namespace LanraRio.Source.Forms
 
             this.Invoke(new dAutoDownloadSetupFinish(AutoDownloadSetupFinish));
         }
-        #region # warp method
+        #region # wrap method
         /// <summary>
         /// 關閉form
         /// </summary>
@@ -818,9 +818,9 @@ namespace LanraRio.Source.Forms
                 _ProcessListViewItem.ImageIndex = 0;
             _ProcessListViewItem.SubItems[2].Text = TGeneralAPI.FormatBytes(In_DownloadSize) + " / " + TGeneralAPI.FormatBytes(In_TotalSize);
             //更新進度條
-            long complate = _DownloadSize + In_DownloadSize;
-            int value = _TotlalSize == 0 ? 0 : Convert.ToInt32(decimal.Divide(complate, decimal.Divide(_TotlalSize, _DownloadPrcessValue))); //目錄未提供大小時不更新進度條
-            if (value <= _DownloadPrcessValue)
+            long complete = _DownloadSize + In_DownloadSize;
+            int value = _TotalSize == 0 ? 0 : Convert.ToInt32(decimal.Divide(complete, decimal.Divide(_TotalSize, _DownloadProcessValue))); //目錄未提供大小時不更新進度條
+            if (value <= _DownloadProcessValue)
                 progressBar_Step02.Value = value;
         }
         /// <summary>
@@ -837,7 +837,7 @@ namespace LanraRio.Source.Forms
         private void AutoDownloadSetupFinish()
         {
             tabControl_Step.SelectedIndex++;
-            SetpRefresh();
+            StepRefresh();
         }
         /// <summary>
         /// 重新整理listView step02的內容
@@ -897,7 +897,7 @@ namespace LanraRio.Source.Forms
             treeView_Step01_Options.EndUpdate();
         }
         #endregion
-        #region # warp function
+        #region # wrap function
         /// <summary>
         /// 檢查是否有選擇節點
         /// </summary>

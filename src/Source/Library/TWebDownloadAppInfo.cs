@@ -165,12 +165,12 @@ namespace LanraRio.Source.Library
             }
         }
 
-        public bool CreateTempFloder()
+        public bool CreateTempFolder()
         {
-            return CreateTempFloder(false);
+            return CreateTempFolder(false);
         }
 
-        public bool CreateTempFloder(bool In_ReCreate)
+        public bool CreateTempFolder(bool In_ReCreate)
         {
             if (_TempPath.Trim() != String.Empty && _FolderName.Trim() != String.Empty)
             {
