@@ -719,11 +719,9 @@ namespace LanraRio.Source.Forms
         public void AutoDownloadSetup()
         {
             //設定進度Title文字
-            dSetProcessTitle dST = new dSetProcessTitle(SetStep02Title);
-            this.Invoke(dST, "下載軟體中...");
+            this.Invoke(new dSetProcessTitle(SetStep02Title), "下載軟體中...");
             //設定進度條
-            dSetProgressBar dSPB = new dSetProgressBar(SetProgressBar);
-            this.Invoke(dSPB, 0);
+            this.Invoke(new dSetProgressBar(SetProgressBar), 0);
             string path = _WebDownloadAppInfo.TempFolderPath;
             string message = string.Empty;
             try
@@ -733,11 +731,9 @@ namespace LanraRio.Source.Forms
                     TDownloadSetupItem item = _WebDownloadAppInfo.DownloadSetupList[index]; //取得目標物件
                     _ProcessListViewItem = listView_Step02_Detail.Items[index];    //取得此檔案的listViewItem物件
                     //設定進度Title文字
-                    dSetProcessTitle dSTDelegate = new dSetProcessTitle(SetStep02Title);
-                    this.Invoke(dSTDelegate, "下載軟體中(" + item.FileName + ")...");
+                    this.Invoke(new dSetProcessTitle(SetStep02Title), "下載軟體中(" + item.FileName + ")...");
                     //設定Description
-                    dSetStep02Description dSD = new dSetStep02Description(SetStep02Description);
-                    this.Invoke(dSD, item.Description);
+                    this.Invoke(new dSetStep02Description(SetStep02Description), item.Description);
                     if (item.AutoDownload(path, out message) == false)
                     {
                         MessageBox.Show(message, "錯誤", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -758,11 +754,9 @@ namespace LanraRio.Source.Forms
                 return;
             }
             //設定進度條
-            dSPB = new dSetProgressBar(SetProgressBar);
-            this.Invoke(dSPB, _DownloadProcessValue);
+            this.Invoke(new dSetProgressBar(SetProgressBar), _DownloadProcessValue);
             //設定Description
-            dSetStep02Description dSD_1 = new dSetStep02Description(SetStep02Description);
-            this.Invoke(dSD_1, "");
+            this.Invoke(new dSetStep02Description(SetStep02Description), "");
 
             int setupProcessValue = progressBar_Step02.Maximum - _DownloadProcessValue; //自動安裝所佔進度位置
             label_Step02_Title.Text = "安裝軟體中...";
@@ -772,16 +766,13 @@ namespace LanraRio.Source.Forms
                 TDownloadSetupItem item = _WebDownloadAppInfo.DownloadSetupList[index];  //取得目標物件
                 _ProcessListViewItem = listView_Step02_Detail.Items[index];  //取得此檔案的listViewItem物件
                 AutoSetupProcess();
-                dSetProcessTitle dSTDelegate = new dSetProcessTitle(SetStep02Title);
-                this.Invoke(dSTDelegate, "安裝軟體中(" + item.FileName + ")...");
+                this.Invoke(new dSetProcessTitle(SetStep02Title), "安裝軟體中(" + item.FileName + ")...");
                 item.AutoSetup(path, true);
                 //設定進度條
-                dSPB = new dSetProgressBar(SetProgressBar);
-                this.Invoke(dSPB, _DownloadProcessValue + (setupProcessValue * (index + 1) / _WebDownloadAppInfo.DownloadSetupList.Count));
+                this.Invoke(new dSetProgressBar(SetProgressBar), _DownloadProcessValue + (setupProcessValue * (index + 1) / _WebDownloadAppInfo.DownloadSetupList.Count));
             }
             //設定進度條
-            dSPB = new dSetProgressBar(SetProgressBar);
-            this.Invoke(dSPB, progressBar_Step02.Maximum);
+            this.Invoke(new dSetProgressBar(SetProgressBar), progressBar_Step02.Maximum);
 
             this.Invoke(new dAutoDownloadSetupFinish(AutoDownloadSetupFinish));
         }
