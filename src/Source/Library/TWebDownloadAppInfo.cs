@@ -253,7 +253,6 @@ namespace LanraRio.Source.Library
             WebResponse HWebResp = null;
             try
             {
-                HWebReq = null;
                 if (_ServerUrl.IndexOf("\\") >= 0)
                 {
                     HWebReq = WebRequest.Create(_ServerUrl + _DownloadInfoFileName);
@@ -276,11 +275,11 @@ namespace LanraRio.Source.Library
             }
 
 
-            XmlElement XmlNode = XMLDOC.DocumentElement;
-            _InternetVersion = XmlNode.GetAttribute("Version");
-            _InternetUrl = XmlNode.GetAttribute("Url");
+            XmlElement RootElement = XMLDOC.DocumentElement;
+            _InternetVersion = RootElement.GetAttribute("Version");
+            _InternetUrl = RootElement.GetAttribute("Url");
 
-            _ModuleList.LoadXmlNodeList(XmlNode.SelectNodes("Module"));
+            _ModuleList.LoadXmlNodeList(RootElement.SelectNodes("Module"));
 
             SetAutoDownloadProcess();
             
